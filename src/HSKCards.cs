@@ -82,6 +82,9 @@ namespace HSKCards
 			conn.Open();
 
 			previousstack = new Stack(10);
+			// ID = 1 seeds the first push onto previousstack, which the trackBar1.Value
+			// assignment below makes when it raises ValueChanged.
+            ID = 1;
 
 			// Restore Settings
 			comm = new SqlCeCommand();
@@ -95,9 +98,8 @@ namespace HSKCards
 			comm.Dispose();
 			result.Close();
 
-            ID = 1;
 			// Runs the level setup even when the restored level is 1 and ValueChanged did not
-			// fire. ID = 1 seeds the first push onto previousstack.
+			// fire.
 			trackBar1_ValueChanged(new object(), new EventArgs());
 			
 		}
@@ -619,7 +621,10 @@ namespace HSKCards
 			comm.CommandText = "SELECT collection, COUNT(known) FROM entries WHERE (known = 1) GROUP BY collection";
 			result = comm.ExecuteReader();
 			comm.Dispose();
-			
+			// known words by collection, 0 where a collection has none
+			int[] knownbycollection = new int[10];
+			while (result.Read())
+				knownbycollection[result.GetInt16(0)] = result.GetInt32(1);
 			
 			comm = new SqlCeCommand();
 			comm.Connection=conn;
@@ -633,13 +638,11 @@ namespace HSKCards
 			{
 				comm = new SqlCeCommand();
 				comm.Connection=conn;
-				// Values are appended in reader order, one per collection that has known words.
-				// They line up with l1 to l9 only when collections 1 to 9 all appear, in that
-				// order.
+				// One value per collection, 1 to 9, in the order of l1 to l9.
 				comm.CommandText = "INSERT INTO Progress (Date, l1, l2, l3, l4, l5, l6, l7, l8, l9) VALUES ('" + DateTime.Now.ToShortDateString()+"'";
-				while (result.Read())
+				for (int l = 1; l <= 9; l++)
 				{ 
-					comm.CommandText +=  ", " + result.GetInt32(1);
+					comm.CommandText +=  ", " + knownbycollection[l];
 				}
 				comm.CommandText += ")";
 				comm.ExecuteNonQuery();
@@ -650,13 +653,13 @@ namespace HSKCards
 				comm = new SqlCeCommand();
 				comm.Connection=conn;
 				comm.CommandText = "UPDATE Progress SET ";
-				while(result.Read())
+				for (int l = 1; l <= 9; l++)
 				{
 					// Each column name is built from the collection number. For example,
 					// collection 3 with 42 known words gives "l3 = 42,". The trailing comma is cut
 					// afterwards.
-					comm.CommandText += "l" + result.GetInt16(0) ;
-					comm.CommandText += " = " + result.GetInt32(1)+",";
+					comm.CommandText += "l" + l ;
+					comm.CommandText += " = " + knownbycollection[l]+",";
 				}
 				comm.CommandText = comm.CommandText.Remove(comm.CommandText.Length - 1, 1);
 				comm.CommandText += " WHERE (Date = '" + DateTime.Now.ToShortDateString() + "')";
