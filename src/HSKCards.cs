@@ -557,6 +557,11 @@ namespace HSKCards
 			hideKnownMenuItem.Enabled = result.GetBoolean(6);
 			comm.Dispose();
 			result.Close();
+			// As in MarkKnown_Click, hide known is of no use when all are known. The row may have
+			// been saved before the last word of the level was marked, or before all were unmarked.
+			hideKnownMenuItem.Enabled = knownwordcount != totalwordcount;
+			if(! hideKnownMenuItem.Enabled)
+				hideKnownMenuItem.Checked = false;
 
 			trackBar1.Enabled = true;
 
