@@ -484,6 +484,8 @@ namespace HSKCards
 				comm.CommandText = "update entries set known = 0 where collection = "+trackBar1.Value;
 				comm.ExecuteNonQuery();
 				comm.Dispose();
+				// As when a word is unmarked, hide known is of use again.
+				hideKnownMenuItem.Enabled = true;
 				trackBar1_ValueChanged(new Object(), new EventArgs());
 				Cursor.Current = Cursors.Default;
 			}     
@@ -557,11 +559,13 @@ namespace HSKCards
 			hideKnownMenuItem.Enabled = result.GetBoolean(6);
 			comm.Dispose();
 			result.Close();
-			// As in MarkKnown_Click, hide known is of no use when all are known. The row may have
-			// been saved before the last word of the level was marked, or before all were unmarked.
-			hideKnownMenuItem.Enabled = knownwordcount != totalwordcount;
-			if(! hideKnownMenuItem.Enabled)
+			// if all known, no further need for hide known option, as in MarkKnown_Click. The row
+			// may have been saved before the last word of the level was marked.
+			if(knownwordcount == totalwordcount)
+			{
 				hideKnownMenuItem.Checked = false;
+				hideKnownMenuItem.Enabled = false;
+			}
 
 			trackBar1.Enabled = true;
 
