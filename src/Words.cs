@@ -1,5 +1,3 @@
-using System;
-using System.Drawing;
 using System.Windows.Forms;
 using System.Data.SqlServerCe;
 
@@ -38,6 +36,9 @@ namespace HSKCards
 			comm.Parameters.AddWithValue("@id", ID);
 			for (int i = 0; i < characters.Length; i++)
 			{
+				// a character that both forms share is asked for once
+				if (characters.IndexOf(characters[i]) < i)
+					continue;
 				comm.CommandText += " OR simplified LIKE @c" + i + " OR traditional LIKE @c" + i;
 				comm.Parameters.AddWithValue("@c" + i, "%" + characters[i] + "%");
 			}

@@ -25,11 +25,10 @@ namespace HSKCards.Tests
 			Sql(File.ReadAllText(Path.Combine(folder, "HSK.sql")));
 		}
 
-		protected HSKCards Start()
+		protected void Start()
 		{
 			form = new HSKCards();
 			form.Show();
-			return form;
 		}
 
 		public void Dispose()
