@@ -92,9 +92,10 @@ namespace HSKCards
 			comm.CommandText = "SELECT collection FROM Settings where id = 0";
 			result = comm.ExecuteReader();
 			result.Read();
-			// previousTrackBar is assigned before trackBar1.Value. If the assignment raises
-			// ValueChanged, saveSettings then targets the restored level's row.
-			trackBar1.Value = previousTrackBar = result.GetInt16(0);
+			// No Settings row has ID -1, so the first level setup saves nothing over the
+			// restored level's options before restoreSettings reads them.
+			previousTrackBar = -1;
+			trackBar1.Value = result.GetInt16(0);
 			comm.Dispose();
 			result.Close();
 
@@ -527,6 +528,7 @@ namespace HSKCards
 			Words words = new Words(ID, conn, trad);
 			words.ShowDialog();
 			words.Close();
+			words.Dispose();
 		}
 
         /// <summary>
@@ -683,6 +685,7 @@ namespace HSKCards
             RemoveFontResource(programpath + "\\arial.ttf");
 
 			// save settings
+			saveSettings();
 			comm = new SqlCeCommand();
 			comm.Connection=conn;
 			// Row 0 records the current level, which the constructor restores on the next start.

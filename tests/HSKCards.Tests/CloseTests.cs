@@ -14,12 +14,14 @@ namespace HSKCards.Tests
 			Sql("UPDATE entries SET known = 1 WHERE ID IN (1, 2, 9)");
 			Start();
 			Get<TrackBar>("trackBar1").Value = 3;
+			Get<Button>("tradbutton").PerformClick();
 			form.Close();
 			Assert.Equal("201000000", Sql(known));
 			Assert.Equal("3", Sql("SELECT collection FROM Settings WHERE id = 0"));
 
 			Start();
 			Assert.Equal("#3 - 1/4", form.Text);
+			Assert.Equal("繁體", Get<Button>("tradbutton").Text);
 			Get<Button>("MarkKnown").PerformClick();
 			form.Close();
 			Assert.Equal("202000000", Sql(known));
