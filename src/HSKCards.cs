@@ -171,7 +171,7 @@ namespace HSKCards
 				// keeps a match available.
 				result = comm.ExecuteReader();
 				result.Read();
-				ID = (int) result.GetInt32(0);
+				ID = result.GetInt32(0);
 				comm.Dispose();
 				result.Close();
 
@@ -199,7 +199,7 @@ namespace HSKCards
 				comm.CommandText = cmd.ToString();
 				result = comm.ExecuteReader();
 				result.Read();
-				ID = (int) result.GetInt32(0);
+				ID = result.GetInt32(0);
 				comm.Dispose();
 				result.Close();
 			}
