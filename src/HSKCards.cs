@@ -601,7 +601,6 @@ namespace HSKCards
 			comm.CommandText = "UPDATE Settings SET p  = " + Convert.ToInt32(p) + ", trad = " + Convert.ToInt32(trad) +  ", hideknown = "+ Convert.ToInt32(hideKnownMenuItem.Checked) + ", shuffle = " + Convert.ToInt32(shuffleMenuItem.Checked) + ", hideknownenabled = " + Convert.ToInt32(hideKnownMenuItem.Enabled) + " WHERE (ID = "+previousTrackBar+")";
 			comm.ExecuteNonQuery();
 			comm.Dispose();
-			comm.Dispose();
 			result.Close();
 			previousTrackBar = trackBar1.Value; 
 		}
