@@ -623,7 +623,7 @@ namespace HSKCards
 		/// This is attached to Closing, so it runs while the connection is still open and before
 		/// the form goes away.
 		/// </summary>
-		private void HSKCards_Closed(object sender, System.ComponentModel.CancelEventArgs e) // Cleanup on exit
+		private void HSKCards_Closing(object sender, System.ComponentModel.CancelEventArgs e) // Cleanup on exit
 		{        
 			// save progress
 			comm = new SqlCeCommand();
@@ -882,7 +882,7 @@ namespace HSKCards
             this.Menu = this.mainMenu1;
             this.Name = "HSKCards";
             this.Text = "HSK FlashCards";
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.HSKCards_Closed);
+            this.Closing += new System.ComponentModel.CancelEventHandler(this.HSKCards_Closing);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.HSKCards_KeyDown);
             this.ResumeLayout(false);
 
